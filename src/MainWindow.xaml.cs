@@ -541,6 +541,7 @@ namespace FlashAirSetupTool
         private void ShowSlotSelect()
         {
             ChangeGrid(Grid_SlotSelect);
+            ComboBox_Locale.ItemsSource = localeDictionay;
 
             // The locale is reset to Japanese each time this screen is shown.
             Locale = LOCALE_JA;
@@ -778,7 +779,7 @@ namespace FlashAirSetupTool
                     kittingDialog.ShowDialog(RemovableDriveList.SelectedItem);
                     TextBlock_Guidance_Message.Text = String.Format(guidanceMessage, Ssid);
 
-                    if ((KittingDialog.RESULT)kittingDialog.BackgroundTaskResult == KittingDialog.RESULT.FINISH)
+                    if ((KittingDialog.RESULT)kittingDialog.BackgroundTaskResult == KittingDialog.RESULT.SUCCESS)
                     {
                         ChangeGrid(Grid_KittingFinish);
                     }
