@@ -943,9 +943,10 @@ namespace FlashAirSetupTool
             // Setting Ssid updates the bound TextBox, whose TextChanged seeds
             // currentNetworkKetSsid in the same way.
             Ssid = "FlashAirSharp"; /*default value for sample at first*/
-            // Assigning Password raises PasswordChanged, which seeds currentNetworkKeyPassword
+            // The key starts empty, so every card gets a key the user typed. An unchanged empty
+            // Password raises no PasswordChanged, so currentNetworkKeyPassword is seeded here
             // before the user can type a rejected character.
-            PasswordBox_NetworkKey.Password = NetworkKey = "12341234"; /*default value for sample at first*/
+            PasswordBox_NetworkKey.Password = NetworkKey = currentNetworkKeyPassword = "";
             ShowPassword(false);
 
             AutoTime = 0;

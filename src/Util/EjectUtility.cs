@@ -144,7 +144,7 @@ namespace FlashAirSetupTool.Util
             int dnDevInst,
             UInt32 ulFlags);
 
-        [DllImport("setupapi.dll")]
+        [DllImport("setupapi.dll", SetLastError = true)]
         internal static extern IntPtr SetupDiGetClassDevs(
             ref Guid classGuid,
             int enumerator,
@@ -167,7 +167,7 @@ namespace FlashAirSetupTool.Util
             UInt32 memberIndex,
             ref SP_DEVICE_INTERFACE_DATA deviceInterfaceData);
 
-        [DllImport("setupapi.dll")]
+        [DllImport("setupapi.dll", SetLastError = true)]
         internal static extern bool SetupDiOpenDeviceInfo(
             IntPtr deviceInfoSet,
             string deviceInstanceId,
@@ -326,7 +326,7 @@ namespace FlashAirSetupTool.Util
                     else // for 32 bit operating systems
                         didd.cbSize = 4 + Marshal.SystemDefaultCharSize;
 
-                    IntPtr ptrDid = Marshal.AllocHGlobal(Marshal.SizeOf(didd));
+                    IntPtr ptrDid = Marshal.AllocHGlobal(Math.Max((int)requiredSize, Marshal.SizeOf(didd)));
                     Marshal.StructureToPtr(didd, ptrDid, true);
 
                     //get the interface detail.
@@ -397,7 +397,7 @@ namespace FlashAirSetupTool.Util
                                 int deviceIdResult = CM_Get_Device_ID(parentDevInst, devName, devName.Capacity, 0);
                                 if (deviceIdResult != 0)
                                 {
-                                    throw new Win32Exception(parentResult);
+                                    throw new Win32Exception(deviceIdResult);
                                 }
 
                                 SP_DEVINFO_DATA parent_da = new SP_DEVINFO_DATA();
@@ -513,8 +513,8 @@ namespace FlashAirSetupTool.Util
                 propertyBufferSize,
                 out requiredSize))
             {
-                Marshal.FreeHGlobal(propertyBuffer);
                 int error = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(propertyBuffer);
                 if (error != ERROR_INVALID_DATA)
                 {
                     throw new Win32Exception(error);
@@ -552,8 +552,8 @@ namespace FlashAirSetupTool.Util
                 propertyBufferSize,
                 out requiredSize))
             {
-                Marshal.FreeHGlobal(propertyBuffer);
                 int error = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(propertyBuffer);
                 if (error != ERROR_INVALID_DATA)
                 {
                     throw new Win32Exception(error);
