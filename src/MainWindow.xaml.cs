@@ -726,8 +726,6 @@ namespace FlashAirSetupTool
                 selection.start = (int)offsetProperty.GetValue(startPosition, null);
                 var endPositionProperty = firstType.GetProperty("End", BindingFlags.Instance | BindingFlags.NonPublic);
                 var endPosition = endPositionProperty.GetValue(first, null);
-                var endPositionType = endPosition.GetType();
-                offsetProperty = startPositionType.GetProperty("Offset", BindingFlags.Instance | BindingFlags.NonPublic);
                 selection.length = (int)offsetProperty.GetValue(endPosition, null) - selection.start;
             }
             catch (Exception excep)
@@ -772,12 +770,10 @@ namespace FlashAirSetupTool
             {
                 using (var kittingDialog = new KittingDialog())
                 {
-                    string guidanceMessage;
-                    guidanceMessage = FlashAirSetupTool.Properties.Resources.MESSAGE_FINISH_GUIDANCE;
                     kittingDialog.Owner = this;
                     kittingDialog.BackgroundTask += ExecuteKitting;
                     kittingDialog.ShowDialog(RemovableDriveList.SelectedItem);
-                    TextBlock_Guidance_Message.Text = String.Format(guidanceMessage, Ssid);
+                    TextBlock_Guidance_Message.Text = String.Format(FlashAirSetupTool.Properties.Resources.MESSAGE_FINISH_GUIDANCE, Ssid);
 
                     if ((KittingDialog.RESULT)kittingDialog.BackgroundTaskResult == KittingDialog.RESULT.SUCCESS)
                     {
@@ -919,7 +915,7 @@ namespace FlashAirSetupTool
                 {
                     if ((mask & 0x01) == 0x01)
                     {
-                        driveLetter = Char.ConvertFromUtf32((int)('A' + i)) + ":";
+                        driveLetter = Char.ConvertFromUtf32('A' + i) + ":";
                         break;
                     }
                     else
@@ -937,7 +933,7 @@ namespace FlashAirSetupTool
         {
             // Hooked on Loaded because the window handle exists by then. The hook is what delivers
             // WM_DEVICECHANGE to WndProc.
-            var target = (HwndSource)(HwndSource)HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
+            var target = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
             target.AddHook(WndProc);
 
             // Setting Ssid updates the bound TextBox, whose TextChanged seeds
