@@ -241,12 +241,11 @@ namespace FlashAirSetupTool
             {
                 DeveloperLogger.Debug(string.Format("Selected Drive is [{0}]", driveData.Name));
 
-                long BY2G = 2147483648; //2GB
-                // 2147483648 / 8 * 10 = 2684354560 bytes, which is 2.5 GiB. The division is exact
-                // because 2^31 is a multiple of 8.
-                long BY2G5 = (BY2G / 8 ) * 10;               //2.5GB
+                // MAX_SIZE is 2 GiB, so MAX_SIZE / 8 * 10 = 2684354560 bytes, which is 2.5 GiB. The
+                // division is exact because 2^31 is a multiple of 8.
+                long minimumFreeSpace = (FileUtility.MAX_SIZE / 8) * 10;               //2.5GB
                 long free = CheckDiskFreeSpace();
-                if(free < BY2G5)
+                if(free < minimumFreeSpace)
                 {
                     string space = "2.5G";
                     ShowMessage(string.Format(FlashAirSetupTool.Properties.Resources.MESSAGE_LOWSPACE_ERROR, space));
