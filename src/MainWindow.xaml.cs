@@ -106,7 +106,7 @@ namespace FlashAirSetupTool
         private string locale;
 
         private string allowRegexPattern = @"^[a-zA-Z0-9]*$";
-        private string currentNetworkKetSsid;
+        private string currentSsid;
         private string currentNetworkKeyPassword;
         private string ssid;
         private string networkkey;
@@ -639,15 +639,15 @@ namespace FlashAirSetupTool
             {
                 // Only letters and digits are ever stored, so the last accepted text is what gets
                 // restored after a rejected edit.
-                currentNetworkKetSsid = textBox.Text;
+                currentSsid = textBox.Text;
             }
             else
             {
                 // Same caret rule as the password box. For example, "ab" becoming "a-b" with the
                 // caret at 2 gives a difference of 1, so the caret returns to 1. Assigning Text
                 // raises this handler again, and that time the restored text matches the pattern.
-                int caret = textBox.SelectionStart - (textBox.Text.Length - currentNetworkKetSsid.Length); 
-                textBox.Text = currentNetworkKetSsid;
+                int caret = textBox.SelectionStart - (textBox.Text.Length - currentSsid.Length); 
+                textBox.Text = currentSsid;
                 if (caret >= 0 && caret <= textBox.Text.Length)
                 {
                     textBox.SelectionStart = caret;
@@ -936,7 +936,7 @@ namespace FlashAirSetupTool
             target.AddHook(WndProc);
 
             // Setting Ssid updates the bound TextBox, whose TextChanged seeds
-            // currentNetworkKetSsid in the same way.
+            // currentSsid in the same way.
             Ssid = "FlashAirSharp"; /*default value for sample at first*/
             // The key starts empty, so every card gets a key the user typed. An unchanged empty
             // Password raises no PasswordChanged, so currentNetworkKeyPassword is seeded here
