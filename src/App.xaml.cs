@@ -21,7 +21,7 @@ namespace FlashAirSetupTool
 		private static Mutex mutex = null;
 		private static bool mutexGot = false;
 
-		private static IpcServerChannel ClientChannel = null;
+		private static IpcServerChannel ServerChannel = null;
 
 		private void OnStartUp(object sender, StartupEventArgs e)
 		{
@@ -50,8 +50,8 @@ namespace FlashAirSetupTool
 				channelProperties["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
 				var serverProvider = new BinaryServerFormatterSinkProvider();
 				serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
-				ClientChannel = new IpcServerChannel(channelProperties, serverProvider);
-				ChannelServices.RegisterChannel(ClientChannel, true);
+				ServerChannel = new IpcServerChannel(channelProperties, serverProvider);
+				ChannelServices.RegisterChannel(ServerChannel, true);
 				RemotingServices.Marshal(new Handler(), "handler", typeof(Handler));
 			}
 			catch (Exception)
@@ -104,9 +104,9 @@ namespace FlashAirSetupTool
 					mutex.Close();
 				}
 
-				if (ClientChannel != null)
+				if (ServerChannel != null)
 				{
-					ChannelServices.UnregisterChannel(ClientChannel);
+					ChannelServices.UnregisterChannel(ServerChannel);
 				}
 			}
 			catch
