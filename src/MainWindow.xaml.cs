@@ -566,7 +566,7 @@ namespace FlashAirSetupTool
         private void ShowMessage(string message)
         {
             ChangeGrid(Grid_Message);
-            Content.Text = message;
+            TextBlock_Message.Text = message;
         }
 
         /// <summary>
